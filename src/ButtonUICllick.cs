@@ -1,0 +1,22 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Loads the Tutorial scene when PlayButton is clicked.
+/// </summary>
+public class ButtonUICllick : MonoBehaviour
+{
+	public Button PlayButton;
+
+	void Start () {
+		Button PlayerBtn = PlayButton.GetComponent<Button>();
+		PlayerBtn.onClick.AddListener(TaskOnClick);
+		}
+	void TaskOnClick() {
+			SceneManager.LoadScene("Tutorial");
+	}
+	void Update () {
+
+	}
+}

@@ -1,0 +1,118 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Randomly starts one on-screen minigame at a time; key 4 resolves the active one.
+/// </summary>
+public class Minigames : MonoBehaviour {
+	private bool _MinigameActive;
+	private Canvas ui;
+	public GameObject BabyStart;
+	public GameObject FlyStart;
+	public GameObject BabyComplete;
+	public GameObject BulletStart;
+	public GameObject BulletText;
+	public GameObject BabyText;
+	public GameObject FlyText;
+
+	private GameObject _CurrentBaby;
+	private GameObject _CurrentFly;
+	private GameObject _CurrentBullet;
+	private GameObject _CurrentText;
+	private GameObject _Secondbaby;
+
+	readonly int _NumRandom = 10;
+
+	void Start () {
+		ui = GetComponent<Canvas>();
+	}
+	
+	void Update () {
+		if (!_MinigameActive) {
+			// Each frame without a minigame has a 1 in 150 chance of starting one.
+			int num = Random.Range(0, 150);
+			if (num == _NumRandom) {
+				_MinigameActive = true;
+				// A roll of 0 starts nothing but still leaves _MinigameActive set, so no further
+				// minigame can start.
+				int minigameNumber = Random.Range (0, 4);
+				if (minigameNumber == 1) { 
+					StartCoroutine(KissBaby());
+				} else if (minigameNumber == 2) {
+					StartCoroutine(DeflectBullet());
+				} else if (minigameNumber == 3) {
+					StartCoroutine(SwatFly());
+				}
+			}
+		}
+
+		if (Input.GetKeyDown(KeyCode.Alpha4)) {
+			if(_CurrentBaby != null) {
+				// Swaps the baby for its completed image, which RemoveOldBaby clears after 2
+				// seconds.
+				_Secondbaby = Instantiate(BabyComplete, _CurrentBaby.transform.position, Quaternion.Euler(0, 0, -30), ui.transform) as GameObject;		
+				Destroy(_CurrentBaby);
+				StartCoroutine(RemoveOldBaby());
+			} else if(_CurrentBullet != null) {
+				Destroy(_CurrentBullet);
+				Destroy(_CurrentText);
+				// Clearing the flag before DeflectBullet's timer ends is what stops it loading
+				// EndGame.
+				_MinigameActive = false;
+			} else if(_CurrentFly != null) {
+				Destroy(_CurrentFly);
+				Destroy(_CurrentText);
+				_MinigameActive = false;
+			}
+		}
+	}
+
+	IEnumerator KissBaby() {
+		Vector3 randomPos = new Vector3 (Screen.width / 2, Screen.height / 2, 0);
+		_CurrentBaby = Instantiate(BabyStart, randomPos, Quaternion.Euler(0, 0, -30), ui.transform) as GameObject;
+		Vector3 textPos = new Vector3 (Screen.width / 2, Screen.height / 2 - 111, 0);
+		_CurrentText = Instantiate (BabyText, textPos, Quaternion.Euler(0, 0, 0), ui.transform) as GameObject;
+		yield return new WaitForSeconds(6.0f);
+		Destroy(_CurrentBaby);
+		Destroy(_CurrentText);
+		// If the baby was completed, RemoveOldBaby clears the flag instead.
+		if (_Secondbaby == null) {
+			_MinigameActive = false;
+		}
+	}
+
+	IEnumerator DeflectBullet() {
+		Vector3 randomPos = new Vector3 (Screen.width / 2, Screen.height / 2, 0);
+		_CurrentBullet = Instantiate(BulletStart, randomPos, Quaternion.Euler(0, 0, 0), ui.transform) as GameObject;
+		Vector3 textPos = new Vector3 (Screen.width / 2, Screen.height / 2 - 111, 0);
+		_CurrentText = Instantiate (BulletText, textPos, Quaternion.Euler(0, 0, 0), ui.transform) as GameObject;
+		yield return new WaitForSeconds(4.0f);
+		Destroy(_CurrentBullet);
+		Destroy(_CurrentText);
+		// If the bullet was not deflected within 4 seconds the game ends.
+		if (_MinigameActive) {
+			SceneManager.LoadScene("EndGame");
+		}
+	}
+
+	IEnumerator SwatFly() {
+		Vector3 randomPos = new Vector3 (Screen.width / 2, Screen.height / 2, 0);
+		_CurrentFly = Instantiate(FlyStart, randomPos, Quaternion.Euler(0, 0, 0), ui.transform) as GameObject;
+		Vector3 textPos = new Vector3 (Screen.width / 2, Screen.height / 2 - 111, 0);
+		_CurrentText = Instantiate (FlyText, textPos, Quaternion.Euler(0, 0, 0), ui.transform) as GameObject;
+		yield return new WaitForSeconds(6.0f);
+		Destroy(_CurrentFly);
+		Destroy (_CurrentText);
+		// A fly that is not swatted only disappears; it has no penalty.
+		_MinigameActive = false;
+	}
+
+	IEnumerator RemoveOldBaby() {
+		Destroy(_CurrentText);
+		yield return new WaitForSeconds(2f);
+		Destroy(_Secondbaby);
+		_MinigameActive = false;
+	}
+}
