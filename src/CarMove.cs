@@ -119,7 +119,7 @@ public class CarMove : MonoBehaviour {
 		// once per waypoint.
 		if((transform.position - turns[currTurn]).magnitude <= _CheckOffset) {
 			switch(currTurn) {
-				// Waypoints 1 and 6 turn left; all others turn right.
+				// Waypoints 1 and 6 turn left; the last, 7, ends the route; all others turn right.
 				case 1:
 				case 6:
 					gamemode = (int)CarMove.e_gamemode.turningLeft;
@@ -130,7 +130,6 @@ public class CarMove : MonoBehaviour {
 				case 3:
 				case 4:
 				case 5:
-				case 7:
 					gamemode = (int)CarMove.e_gamemode.turningRight;
 					currTurn++;
 					break;

@@ -37,9 +37,7 @@ public class ConeOfInfluence : MonoBehaviour {
 	}
 
 	void OnTriggerExit(Collider coll) {
-		// Removes the oldest entry rather than the leaving collider, so entries must leave in the
-		// order they entered.
-		crowd.RemoveAt(0);
+		crowd.Remove(coll.gameObject);
 	}
 
 	public static void resolveCrowd() {

@@ -35,9 +35,7 @@ public class Minigames : MonoBehaviour {
 			int num = Random.Range(0, 150);
 			if (num == _NumRandom) {
 				_MinigameActive = true;
-				// A roll of 0 starts nothing but still leaves _MinigameActive set, so no further
-				// minigame can start.
-				int minigameNumber = Random.Range (0, 4);
+				int minigameNumber = Random.Range (1, 4);
 				if (minigameNumber == 1) { 
 					StartCoroutine(KissBaby());
 				} else if (minigameNumber == 2) {
