@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -11,6 +12,7 @@ public class GameTests {
 	const float frame = 1 / 60f;
 
 	static void Load (string scene, int seed = 1) {
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		UnityEngine.Random.InitState(seed);
 		Time.time = 0;
 		ApprovalRatings.blueShirtRating = ApprovalRatings.yellowShirtRating = ApprovalRatings.redShirtRating = 70;
