@@ -66,7 +66,7 @@ public static class Host {
 			Transform cam = car.transform.Cast<Transform>().First();
 			line += string.Format(" | car {0} heading {1:0} | camera {2:0} | gesture {3} | crowd {4} |",
 				car.transform.position, car.transform.rotation.eulerAngles.y, cam.rotation.eulerAngles.y,
-				cam.GetComponent<Animator>().state, new[] { "Red", "Blue", "Yellow" }.Sum(t => GameObject.FindGameObjectsWithTag(t).Length));
+				cam.GetComponent<Animator>().state, Crowd());
 			foreach (string bar in new[] { "Blue", "Yellow", "Red" }) {
 				line += " " + bar + " " + GameObject.Find(bar + "Percent").GetComponent<Text>().text;
 			}
@@ -74,12 +74,20 @@ public static class Host {
 		GameObject canvas = GameObject.Find("Canvas");
 		GameObject slider = GameObject.Find("Slider");
 		if (canvas != null) {
-			line += " | canvas: " + string.Join(", ", canvas.transform.Cast<Transform>().Select(t => t.gameObject.name));
+			line += " | canvas: " + string.Join(", ", Pictures());
 		}
 		if (slider != null) {
 			line += string.Format(" | slider {0:0.00}", slider.GetComponent<Slider>().value);
 		}
 		Console.WriteLine(line + (GUI.labels.Count > 0 ? " | " + GUI.labels.Last() : ""));
+	}
+
+	public static int Crowd () {
+		return new[] { "Red", "Blue", "Yellow" }.Sum(t => GameObject.FindGameObjectsWithTag(t).Length);
+	}
+
+	public static string[] Pictures () {
+		return GameObject.Find("Canvas").transform.Cast<Transform>().Select(t => t.gameObject.name).ToArray();
 	}
 
 	public static void Build (string scene) {

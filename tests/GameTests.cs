@@ -36,14 +36,6 @@ public class GameTests {
 		return GameObject.Find(name).GetComponent<T>();
 	}
 
-	static string[] Pictures () {
-		return GameObject.Find("Canvas").transform.Cast<Transform>().Select(t => t.gameObject.name).ToArray();
-	}
-
-	static int Crowd () {
-		return new[] { "Red", "Blue", "Yellow" }.Sum(t => GameObject.FindGameObjectsWithTag(t).Length);
-	}
-
 	static int Yaw (Transform t) {
 		return Mathf.RoundToInt(t.localRotation.eulerAngles.y) % 360;
 	}
@@ -72,8 +64,8 @@ public class GameTests {
 	static void FirstMinigame (string picture) {
 		for (int seed = 0; ; seed++) {
 			Load("world", seed);
-			Assert.True(RunUntil(() => Pictures().Length > 0, 60));
-			if (Pictures()[0] == picture) {
+			Assert.True(RunUntil(() => Host.Pictures().Length > 0, 60));
+			if (Host.Pictures()[0] == picture) {
 				return;
 			}
 		}
@@ -119,7 +111,7 @@ public class GameTests {
 		Assert.Equal(4, spawners.Length);
 		Assert.All(spawners, s => Assert.True(s.enabled));
 		Engine.Frame(frame);
-		Assert.Equal(spawners.Sum(s => s.i_spawnAmount), Crowd());
+		Assert.Equal(spawners.Sum(s => s.i_spawnAmount), Host.Crowd());
 	}
 
 	[Fact]
@@ -145,12 +137,12 @@ public class GameTests {
 		Load("world");
 		Engine.Frame(frame);
 		SpawnCrowd spawn = Get<SpawnCrowd>("LeftSpawn");
-		int crowd = Crowd();
+		int crowd = Host.Crowd();
 		spawn.populate();
-		Assert.Equal(crowd, Crowd());
+		Assert.Equal(crowd, Host.Crowd());
 		spawn.depopulate();
 		spawn.populate();
-		Assert.Equal(crowd + spawn.i_spawnAmount, Crowd());
+		Assert.Equal(crowd + spawn.i_spawnAmount, Host.Crowd());
 	}
 
 	[Fact]
@@ -307,9 +299,9 @@ public class GameTests {
 	[Fact]
 	public void FlyShowsWithItsTextAndKeyFourSwatsIt () {
 		FirstMinigame("FlyStart(Clone)");
-		Assert.Equal(new[] { "FlyStart(Clone)", "FlyText(Clone)" }, Pictures());
+		Assert.Equal(new[] { "FlyStart(Clone)", "FlyText(Clone)" }, Host.Pictures());
 		Engine.Frame(frame, KeyCode.Alpha4);
-		Assert.Empty(Pictures());
+		Assert.Empty(Host.Pictures());
 	}
 
 	[Fact]
@@ -319,7 +311,7 @@ public class GameTests {
 		Assert.Equal("EndGame", Engine.scene);
 		FirstMinigame("BulletStart(Clone)");
 		Engine.Frame(frame, KeyCode.Alpha4);
-		Assert.Empty(Pictures());
+		Assert.Empty(Host.Pictures());
 		WaitOutBullet();
 		Assert.Equal("world", Engine.scene);
 	}
@@ -328,11 +320,11 @@ public class GameTests {
 	public void KissedBabyShowsCompletedForTwoSeconds () {
 		FirstMinigame("BabyStart(Clone)");
 		Engine.Frame(frame, KeyCode.Alpha4);
-		Assert.Equal(new[] { "BabyComplete(Clone)" }, Pictures());
+		Assert.Equal(new[] { "BabyComplete(Clone)" }, Host.Pictures());
 		Run(1.9f);
-		Assert.Equal(new[] { "BabyComplete(Clone)" }, Pictures());
+		Assert.Equal(new[] { "BabyComplete(Clone)" }, Host.Pictures());
 		Run(0.2f);
-		Assert.Empty(Pictures());
+		Assert.Empty(Host.Pictures());
 	}
 
 	[Fact]
@@ -340,12 +332,12 @@ public class GameTests {
 		Load("world");
 		Get<ApprovalRatings>("Ratings").enabled = false;
 		for (int round = 0; round < 20; round++) {
-			Assert.True(RunUntil(() => Pictures().Length > 0, 30));
-			if (Pictures().Contains("BulletStart(Clone)")) {
+			Assert.True(RunUntil(() => Host.Pictures().Length > 0, 30));
+			if (Host.Pictures().Contains("BulletStart(Clone)")) {
 				Engine.Frame(frame, KeyCode.Alpha4);
 				WaitOutBullet();
 			}
-			Assert.True(RunUntil(() => Pictures().Length == 0, 6.1f));
+			Assert.True(RunUntil(() => Host.Pictures().Length == 0, 6.1f));
 		}
 		Assert.Equal("world", Engine.scene);
 	}
