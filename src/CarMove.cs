@@ -57,15 +57,15 @@ public class CarMove : MonoBehaviour {
 			if(rotationGoal.Equals((Quaternion)Q_UNSET_FLAG)) {
 				rotationStart = transform.localRotation;
 				rotationGoal  = rotationStart * Quaternion.Euler(0, 90, 0);
+				// One wait coroutine starts as each turn begins; canTurn becomes true once it
+				// finishes.
+				StartCoroutine(waitToRotate());
 			}
-			// A new wait coroutine starts every frame of a turn; canTurn becomes true once the
-			// first one finishes.
-			StartCoroutine(waitToRotate());
 			if(canTurn) {
 				// After turnCounter steps the rotation stops and waitToMove runs once, guarded by
 				// canInvokeMove.
 				if(tempCounter++ < turnCounter) {
-					transform.Rotate(0f, -90*i_turnStep, 0f);
+					transform.Rotate(0f, -90f/turnCounter, 0f);
 				} else if(canInvokeMove) {
 					StartCoroutine(waitToMove());
 				}
@@ -76,12 +76,12 @@ public class CarMove : MonoBehaviour {
 			if(rotationGoal.Equals((Quaternion)Q_UNSET_FLAG)) {
 				rotationStart = transform.localRotation;
 				rotationGoal  = rotationStart * Quaternion.Euler(0, -90, 0);
+				StartCoroutine(waitToRotate());
 			}
 			
-			StartCoroutine(waitToRotate());
 			if(canTurn) {
 				if(tempCounter++ < turnCounter) {
-					transform.Rotate(0f, 90*i_turnStep, 0f);
+					transform.Rotate(0f, 90f/turnCounter, 0f);
 				} else if(canInvokeMove) {
 					StartCoroutine(waitToMove());
 				}

@@ -15,8 +15,8 @@ public class FPSDisplay : MonoBehaviour {
 		
 		Rect rect = new Rect(0, 0, w, h * 2 / 100);
 		style.alignment = TextAnchor.UpperLeft;
-		// Font size is a fifth of the screen height, so 1080 pixels gives 216.
-		style.fontSize = h * 2 / 10;
+		// Font size is 2% of the screen height, so 1080 pixels gives 21.
+		style.fontSize = h * 2 / 100;
 		style.normal.textColor = new Color (0.0f, 0.0f, 0.5f, 1.0f);
 		float msec = deltaTime * 1000.0f;
 		// At a smoothed 0.016 s this reads about 16.0 ms and 63 fps.

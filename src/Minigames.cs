@@ -22,6 +22,7 @@ public class Minigames : MonoBehaviour {
 	private GameObject _CurrentBullet;
 	private GameObject _CurrentText;
 	private GameObject _Secondbaby;
+	private Coroutine _CurrentMinigame;
 
 	readonly int _NumRandom = 10;
 
@@ -37,11 +38,11 @@ public class Minigames : MonoBehaviour {
 				_MinigameActive = true;
 				int minigameNumber = Random.Range (1, 4);
 				if (minigameNumber == 1) { 
-					StartCoroutine(KissBaby());
+					_CurrentMinigame = StartCoroutine(KissBaby());
 				} else if (minigameNumber == 2) {
-					StartCoroutine(DeflectBullet());
+					_CurrentMinigame = StartCoroutine(DeflectBullet());
 				} else if (minigameNumber == 3) {
-					StartCoroutine(SwatFly());
+					_CurrentMinigame = StartCoroutine(SwatFly());
 				}
 			}
 		}
@@ -52,16 +53,18 @@ public class Minigames : MonoBehaviour {
 				// seconds.
 				_Secondbaby = Instantiate(BabyComplete, _CurrentBaby.transform.position, Quaternion.Euler(0, 0, -30), ui.transform) as GameObject;		
 				Destroy(_CurrentBaby);
+				StopCoroutine(_CurrentMinigame);
 				StartCoroutine(RemoveOldBaby());
 			} else if(_CurrentBullet != null) {
 				Destroy(_CurrentBullet);
 				Destroy(_CurrentText);
-				// Clearing the flag before DeflectBullet's timer ends is what stops it loading
-				// EndGame.
+				// Stopping DeflectBullet's timer is what keeps it from loading EndGame.
+				StopCoroutine(_CurrentMinigame);
 				_MinigameActive = false;
 			} else if(_CurrentFly != null) {
 				Destroy(_CurrentFly);
 				Destroy(_CurrentText);
+				StopCoroutine(_CurrentMinigame);
 				_MinigameActive = false;
 			}
 		}

@@ -50,13 +50,13 @@ public class TurnCamera : MonoBehaviour {
 			isTurning = true;
 			if(!bLeftRight) {
 				if(tempCounter++ < turnCounter) {
-					// turnCounter steps of 180*i_turnStep degrees; with 0.1 that is 10 steps of 18
+					// turnCounter steps of 180/turnCounter degrees; with 0.1 that is 10 steps of 18
 					// degrees.
-					transform.Rotate(0f, -180f*i_turnStep, 0f);
+					transform.Rotate(0f, -180f/turnCounter, 0f);
 				}
 			} else if(bLeftRight) {
 				if(tempCounter++ < turnCounter) {
-					transform.Rotate(0f, 180f*i_turnStep, 0f);
+					transform.Rotate(0f, 180f/turnCounter, 0f);
 				}
 			}
 		}

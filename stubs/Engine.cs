@@ -133,6 +133,10 @@ namespace UnityEngine {
 			Engine.Step(c);
 			return c;
 		}
+
+		public void StopCoroutine (Coroutine routine) {
+			Engine.coroutines.Remove(routine);
+		}
 	}
 
 	public class Coroutine {

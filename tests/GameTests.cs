@@ -59,26 +59,17 @@ public class GameTests {
 	}
 
 	/// <summary>
-	/// Loads the world with other seeds until the first minigame it offers shows this picture.
+	/// Loads the world with this seed and the next ones until the first minigame it offers shows
+	/// this picture, and returns that seed.
 	/// </summary>
-	static void FirstMinigame (string picture) {
-		for (int seed = 0; ; seed++) {
+	static int FirstMinigame (string picture, int seed = 0) {
+		for (; ; seed++) {
 			Load("world", seed);
 			Assert.True(RunUntil(() => Host.Pictures().Length > 0, 60));
 			if (Host.Pictures()[0] == picture) {
-				return;
+				return seed;
 			}
 		}
-	}
-
-	/// <summary>
-	/// Lets a deflected bullet's 4 s run out with no new minigame, whose flag its timer would read.
-	/// </summary>
-	static void WaitOutBullet () {
-		Minigames games = Get<Minigames>("Canvas");
-		games.enabled = false;
-		Run(4);
-		games.enabled = true;
 	}
 
 	[Fact]
@@ -312,7 +303,7 @@ public class GameTests {
 		FirstMinigame("BulletStart(Clone)");
 		Engine.Frame(frame, KeyCode.Alpha4);
 		Assert.Empty(Host.Pictures());
-		WaitOutBullet();
+		Run(4.1f);
 		Assert.Equal("world", Engine.scene);
 	}
 
@@ -327,6 +318,30 @@ public class GameTests {
 		Assert.Empty(Host.Pictures());
 	}
 
+	/// <summary>
+	/// Answers the minigame at once and finds a seed whose next minigame starts before the first
+	/// one's time is up and late enough that its own time is not.
+	/// </summary>
+	[Theory]
+	[InlineData("BabyStart(Clone)", 6)]
+	[InlineData("BulletStart(Clone)", 4)]
+	[InlineData("FlyStart(Clone)", 6)]
+	public void AnsweredMinigameLeavesTheNextOneAlone (string picture, float time) {
+		Func<bool> next = () => Host.Pictures().Any(p => p.EndsWith("Start(Clone)"));
+		float end;
+		for (int seed = FirstMinigame(picture); ; seed = FirstMinigame(picture, seed + 1)) {
+			end = Time.time + time;
+			Engine.Frame(frame, KeyCode.Alpha4);
+			if (!RunUntil(next, time - 3.5f) && RunUntil(next, 3.3f)) {
+				break;
+			}
+		}
+		string[] shown = Host.Pictures();
+		Run(end + 0.1f - Time.time);
+		Assert.Equal("world", Engine.scene);
+		Assert.Equal(shown, Host.Pictures());
+	}
+
 	[Fact]
 	public void MinigamesGoOnBeingOfferedAndBabyAndFlyGoWithoutPenalty () {
 		Load("world");
@@ -335,7 +350,6 @@ public class GameTests {
 			Assert.True(RunUntil(() => Host.Pictures().Length > 0, 30));
 			if (Host.Pictures().Contains("BulletStart(Clone)")) {
 				Engine.Frame(frame, KeyCode.Alpha4);
-				WaitOutBullet();
 			}
 			Assert.True(RunUntil(() => Host.Pictures().Length == 0, 6.1f));
 		}
