@@ -40,23 +40,23 @@ public class AnimController : MonoBehaviour {
 				anim.Play("PoliteWave", 0);
 				// lastAnim must be set before resolveCrowd, which reads it to pick the scoring
 				// rule.
-				lastAnim = 0;
+				lastAnim = (int)e_lastAnim.polite;
 				ConeOfInfluence.resolveCrowd();
 				StartCoroutine(WaitForCooldown());
 			} else if(Input.GetKeyDown(KeyCode.Alpha2)) {
 				anim.Play("Peace", 0);
-				lastAnim = 1;
+				lastAnim = (int)e_lastAnim.peace;
 				ConeOfInfluence.resolveCrowd();
 				StartCoroutine(WaitForCooldown());
 			} else if(Input.GetKeyDown(KeyCode.Alpha3)) {
 				anim.Play("Wave", 0);
-				lastAnim = 2;
+				lastAnim = (int)e_lastAnim.wave;
 				ConeOfInfluence.resolveCrowd();
 				StartCoroutine(WaitForCooldown());
 			} else if(Input.GetKeyDown(KeyCode.Alpha4)) {
 				anim.Play("Swat", 0);
 				// Swat never calls resolveCrowd; key 4 is also read by Minigames.
-				lastAnim = 3;
+				lastAnim = (int)e_lastAnim.swat;
 				StartCoroutine(WaitForCooldown());
 			} else {
 				// While off cooldown, any frame without a key press falls back to the idle pose.
