@@ -26,23 +26,23 @@ public class CarMove : MonoBehaviour {
 	int    turnCounter;
 	int    tempCounter;
 	int    currTurn;
-	readonly Vector3 _FirstTurn  = new Vector3(0, 2, (float)829.6);
+	readonly Vector3 _FirstTurn  = new Vector3(0, 2, 829.6f);
 	readonly double  _CheckOffset = 0.5;
     // -------------
 	void Start () {
 		turnCounter 				  = Mathf.CeilToInt(1/i_turnStep);
 		tempCounter 				  = 0;
 		gamemode    				  = (int)e_gamemode.normal;
-		rotationGoal 				  = (Quaternion)Q_UNSET_FLAG;
+		rotationGoal 				  = Q_UNSET_FLAG;
 		// turns[0] and turns[7] share a position, so the route ends where it began.
-		turns[0] 				      = new Vector3    (0, 2, 829.6f);
+		turns[0] 				      = _FirstTurn;
 		turns[1] 				      = new Vector3  (410.1f, 2, 829.6f);
 		turns[2] 				      = new Vector3  (410.1f, 2, 1244.4f);
 		turns[3] 				      = new Vector3  (820.2f, 2, 1244.4f);
 		turns[4] 				      = new Vector3  (820.2f, 2, 414.8f);
 		turns[5] 				      = new Vector3  (410.1f, 2, 414.8f);
 		turns[6] 				      = new Vector3  (410.1f, 2, 829.6f);
-		turns[7] 				      = new Vector3    (0, 2, 829.6f);
+		turns[7] 				      = _FirstTurn;
 	}
 
 	void Update () {
@@ -54,7 +54,7 @@ public class CarMove : MonoBehaviour {
 		}
 		
 		if(gamemode == (int)e_gamemode.turningLeft) {
-			if(rotationGoal.Equals((Quaternion)Q_UNSET_FLAG)) {
+			if(rotationGoal.Equals(Q_UNSET_FLAG)) {
 				rotationStart = transform.localRotation;
 				rotationGoal  = rotationStart * Quaternion.Euler(0, 90, 0);
 				// One wait coroutine starts as each turn begins; canTurn becomes true once it
@@ -73,7 +73,7 @@ public class CarMove : MonoBehaviour {
 		}
 		
 		if(gamemode == (int)e_gamemode.turningRight) {
-			if(rotationGoal.Equals((Quaternion)Q_UNSET_FLAG)) {
+			if(rotationGoal.Equals(Q_UNSET_FLAG)) {
 				rotationStart = transform.localRotation;
 				rotationGoal  = rotationStart * Quaternion.Euler(0, -90, 0);
 				StartCoroutine(waitToRotate());
