@@ -33,8 +33,7 @@ public class Minigames : MonoBehaviour {
 	void Update () {
 		if (!_MinigameActive) {
 			// Each frame without a minigame has a 1 in 150 chance of starting one.
-			int num = Random.Range(0, 150);
-			if (num == _NumRandom) {
+			if (Random.Range(0, 150) == _NumRandom) {
 				_MinigameActive = true;
 				int minigameNumber = Random.Range (1, 4);
 				if (minigameNumber == 1) { 
@@ -51,7 +50,7 @@ public class Minigames : MonoBehaviour {
 			if(_CurrentBaby != null) {
 				// Swaps the baby for its completed image, which RemoveOldBaby clears after 2
 				// seconds.
-				_Secondbaby = Instantiate(BabyComplete, _CurrentBaby.transform.position, Quaternion.Euler(0, 0, -30), ui.transform) as GameObject;		
+				_Secondbaby = Instantiate(BabyComplete, _CurrentBaby.transform.position, Quaternion.Euler(0, 0, -30), ui.transform);		
 				Destroy(_CurrentBaby);
 				StopCoroutine(_CurrentMinigame);
 				StartCoroutine(RemoveOldBaby());
@@ -71,10 +70,10 @@ public class Minigames : MonoBehaviour {
 	}
 
 	IEnumerator KissBaby() {
-		Vector3 randomPos = new Vector3 (Screen.width / 2, Screen.height / 2, 0);
-		_CurrentBaby = Instantiate(BabyStart, randomPos, Quaternion.Euler(0, 0, -30), ui.transform) as GameObject;
+		Vector3 centerPos = new Vector3 (Screen.width / 2, Screen.height / 2, 0);
+		_CurrentBaby = Instantiate(BabyStart, centerPos, Quaternion.Euler(0, 0, -30), ui.transform);
 		Vector3 textPos = new Vector3 (Screen.width / 2, Screen.height / 2 - 111, 0);
-		_CurrentText = Instantiate (BabyText, textPos, Quaternion.Euler(0, 0, 0), ui.transform) as GameObject;
+		_CurrentText = Instantiate (BabyText, textPos, Quaternion.Euler(0, 0, 0), ui.transform);
 		yield return new WaitForSeconds(6.0f);
 		Destroy(_CurrentBaby);
 		Destroy(_CurrentText);
@@ -85,10 +84,10 @@ public class Minigames : MonoBehaviour {
 	}
 
 	IEnumerator DeflectBullet() {
-		Vector3 randomPos = new Vector3 (Screen.width / 2, Screen.height / 2, 0);
-		_CurrentBullet = Instantiate(BulletStart, randomPos, Quaternion.Euler(0, 0, 0), ui.transform) as GameObject;
+		Vector3 centerPos = new Vector3 (Screen.width / 2, Screen.height / 2, 0);
+		_CurrentBullet = Instantiate(BulletStart, centerPos, Quaternion.Euler(0, 0, 0), ui.transform);
 		Vector3 textPos = new Vector3 (Screen.width / 2, Screen.height / 2 - 111, 0);
-		_CurrentText = Instantiate (BulletText, textPos, Quaternion.Euler(0, 0, 0), ui.transform) as GameObject;
+		_CurrentText = Instantiate (BulletText, textPos, Quaternion.Euler(0, 0, 0), ui.transform);
 		yield return new WaitForSeconds(4.0f);
 		Destroy(_CurrentBullet);
 		Destroy(_CurrentText);
@@ -99,10 +98,10 @@ public class Minigames : MonoBehaviour {
 	}
 
 	IEnumerator SwatFly() {
-		Vector3 randomPos = new Vector3 (Screen.width / 2, Screen.height / 2, 0);
-		_CurrentFly = Instantiate(FlyStart, randomPos, Quaternion.Euler(0, 0, 0), ui.transform) as GameObject;
+		Vector3 centerPos = new Vector3 (Screen.width / 2, Screen.height / 2, 0);
+		_CurrentFly = Instantiate(FlyStart, centerPos, Quaternion.Euler(0, 0, 0), ui.transform);
 		Vector3 textPos = new Vector3 (Screen.width / 2, Screen.height / 2 - 111, 0);
-		_CurrentText = Instantiate (FlyText, textPos, Quaternion.Euler(0, 0, 0), ui.transform) as GameObject;
+		_CurrentText = Instantiate (FlyText, textPos, Quaternion.Euler(0, 0, 0), ui.transform);
 		yield return new WaitForSeconds(6.0f);
 		Destroy(_CurrentFly);
 		Destroy (_CurrentText);
