@@ -69,7 +69,7 @@ public class ApprovalRatings : MonoBehaviour {
 		YellowImage.transform.localScale = new Vector3(yellowShirtRating*0.01f, 1, 1);
 		YellowPercentText.text = yellowShirtRating + "%";
 
-		RedImage.GetComponent<Image>().transform.localScale = new Vector3(redShirtRating*0.01f, 1, 1);
+		RedImage.transform.localScale = new Vector3(redShirtRating*0.01f, 1, 1);
 		RedPercentText.text = redShirtRating + "%";
 	}
 
@@ -77,9 +77,9 @@ public class ApprovalRatings : MonoBehaviour {
 		canDecay = false;
 		// Every 2 seconds each rating drops by 1, clamped to 0..100; from 70 with no input a bar
 		// reaches 0 after 140 seconds.
-		blueShirtRating   = Mathf.Clamp(blueShirtRating   = blueShirtRating - 1, 	0, 100);
-		yellowShirtRating = Mathf.Clamp(yellowShirtRating = yellowShirtRating - 1,	0, 100);
-		redShirtRating    = Mathf.Clamp(redShirtRating    = redShirtRating - 1, 	0, 100);
+		blueShirtRating   = Mathf.Clamp(blueShirtRating - 1, 	0, 100);
+		yellowShirtRating = Mathf.Clamp(yellowShirtRating - 1,	0, 100);
+		redShirtRating    = Mathf.Clamp(redShirtRating - 1, 	0, 100);
 		yield return new WaitForSeconds(2);
 		canDecay = true;
 		// if some shirt percentage is 0
