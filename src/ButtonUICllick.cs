@@ -10,8 +10,7 @@ public class ButtonUICllick : MonoBehaviour
 	public Button PlayButton;
 
 	void Start () {
-		Button PlayerBtn = PlayButton.GetComponent<Button>();
-		PlayerBtn.onClick.AddListener(TaskOnClick);
+		PlayButton.onClick.AddListener(TaskOnClick);
 		}
 	void TaskOnClick() {
 			SceneManager.LoadScene("Tutorial");

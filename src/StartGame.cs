@@ -11,8 +11,7 @@ public class StartGame : MonoBehaviour
 
     void Start()
     {
-		Button PlayerBtn = PlayButton.GetComponent<Button>();
-		PlayerBtn.onClick.AddListener(TaskOnClick);
+		PlayButton.onClick.AddListener(TaskOnClick);
 	}
 	void TaskOnClick() {
 			SceneManager.LoadScene("world");
